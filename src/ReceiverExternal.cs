@@ -14,7 +14,7 @@ namespace Ralvevex.Netcore.Core
         static int ReceiverID = 0;
         static Receiver receiver;
         static List<Receiver> nrs = new List<Receiver>();
-        static byte[] responseByteArray;
+        internal static byte[] responseByteArray;
 
         public ReceiverExternal()
         {
