@@ -39,7 +39,7 @@ namespace Ralvevex.Netcore.Core
                 if (command.CommandType == CommandType.RetrieveArray) // Special case needs to be handled differently because of nested array structure
                 {
                     return Command.CreateArrayResponse(
-                        (object[])handlers[CommandType.Reference].HandleCommand((Command)command.Payload[0]), 
+                        (Array)handlers[CommandType.Reference].HandleCommand((Command)command.Payload[0]), 
                         command.RuntimeName);
                 }
                 Object result = handlers[command.CommandType].HandleCommand(command);
