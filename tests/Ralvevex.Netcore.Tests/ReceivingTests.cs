@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Ralvevex.Netcore.Core;
+using Ralvevex.Netcore.Core.Protocol;
 using Ralvevex.Netcore.Utils;
 using Xunit;
 using static Ralvevex.Netcore.Tests.Host;
@@ -157,8 +158,8 @@ namespace Ralvevex.Netcore.Tests
             var code = (string) Value(Send(Cmd(CommandType.RuntimeInfo, Cmd(CommandType.InvokeStaticMethod, MathType, "Max"))));
 
             var route = OptimizedRouteGenerator.GetOptimization(code);
-            var reply = Call(route.Method, new Core.Protocol.CommandEncoder().Encode(Cmd(CommandType.Value, 3, 7)));
-            Assert.Equal(7, Value(new Core.Protocol.CommandDecoder(reply).Decode()));
+            var reply = Call(route.Method, new CommandEncoder().Encode(Cmd(CommandType.Value, 3, 7)));
+            Assert.Equal(7, Value(new CommandDecoder(reply).Decode()));
         }
     }
 }
