@@ -19,7 +19,8 @@ namespace Ralvevex.Netcore.Core
 
                 Object obj = command.Payload[0];
                 String fieldName = (String) command.Payload[1];
-                return obj.GetType().GetProperty(fieldName).GetValue(obj, null);
+                var property = obj.GetType().GetProperty(fieldName);
+                return property != null ? property.GetValue(obj, null) : obj.GetType().GetField(fieldName).GetValue(obj);
             }
             catch (NullReferenceException)
             {

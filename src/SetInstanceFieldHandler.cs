@@ -20,7 +20,9 @@ namespace Ralvevex.Netcore.Core
                 Object obj = command.Payload[0];
                 String fieldName = (String)command.Payload[1];
                 Object fieldValue = command.Payload[2];
-                obj.GetType().GetProperty(fieldName).SetValue(obj, fieldValue);
+                var property = obj.GetType().GetProperty(fieldName);
+                if (property != null) property.SetValue(obj, fieldValue);
+                else obj.GetType().GetField(fieldName).SetValue(obj, fieldValue);
                 return 0;
             }
             catch (NullReferenceException)

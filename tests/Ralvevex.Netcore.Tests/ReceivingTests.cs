@@ -86,11 +86,14 @@ namespace Ralvevex.Netcore.Tests
         }
 
         [Fact]
-        public void InstancePropertyIsWrittenAndRead()
+        public void InstancePropertyAndFieldAreWrittenAndRead()
         {
             var sample = Reference(Send(Cmd(CommandType.CreateClassInstance, SampleType)));
             Assert.Equal(0, Value(Send(Cmd(CommandType.SetInstanceField, sample, "Name", "set"))));
             Assert.Equal("set", Value(Send(Cmd(CommandType.GetInstanceField, sample, "Name"))));
+
+            Assert.Equal(0, Value(Send(Cmd(CommandType.SetInstanceField, sample, "Size", 4))));
+            Assert.Equal(4, Value(Send(Cmd(CommandType.GetInstanceField, sample, "Size"))));
         }
 
         [Fact]

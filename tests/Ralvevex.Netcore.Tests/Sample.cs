@@ -6,6 +6,8 @@ namespace Ralvevex.Netcore.Tests
 
         public string Name { get; set; } = "none";
 
+        public int Size = 1;
+
         public static string TypeNames<T1, T2>()
         {
             return typeof(T1).Name + typeof(T2).Name;
