@@ -16,7 +16,12 @@ namespace Ralvevex.Netcore.Core
                     throw new ArgumentException(GetType().Name + " parameters mismatch");
                 }
 
-                Array returnArray = Array.CreateInstance(command.Payload[0].GetType(), command.Payload.Length);
+                Type elementType = command.Payload[0]?.GetType() ?? typeof(object);
+                if (Array.Exists(command.Payload, element => element == null ? elementType.IsValueType : element.GetType() != elementType))
+                {
+                    elementType = typeof(object);
+                }
+                Array returnArray = Array.CreateInstance(elementType, command.Payload.Length);
                 command.Payload.CopyTo(returnArray, 0);
                 return returnArray;
             }
