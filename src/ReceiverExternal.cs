@@ -13,7 +13,7 @@ namespace Ralvevex.Netcore.Core
     {
         static int ReceiverID = 0;
         static Receiver receiver;
-        static List<Receiver> nrs = new List<Receiver>();
+        static List<Receiver> receivers = new List<Receiver>();
         internal static byte[] responseByteArray;
 
         public ReceiverExternal()
@@ -22,12 +22,12 @@ namespace Ralvevex.Netcore.Core
         
         /// <summary>
         /// Each call adds a Receiver and makes it the one SendCommand uses. The returned id is its
-        /// index in nrs, and args is not read.
+        /// index in receivers, and args is not read.
         /// </summary>
         public static int CreateInstance(IntPtr args, int argsSize) {
             receiver = new Receiver();
-            nrs.Add(receiver);
-            ReceiverID = nrs.Count-1;
+            receivers.Add(receiver);
+            ReceiverID = receivers.Count-1;
             return ReceiverID;
         }
 
