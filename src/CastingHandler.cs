@@ -7,8 +7,8 @@ namespace Ralvevex.Netcore.Core
     {
         internal override object Process(Ralvevex.Netcore.Utils.Command command)
         {
-            var object_to_process = ((object[])command.Payload)[0];
-            var type_to_cast = (System.Type)((object[])command.Payload)[1];
+            var object_to_process = command.Payload[0];
+            var type_to_cast = (System.Type)command.Payload[1];
             // Convert.ChangeType needs IConvertible unless the value already has the target type.
             return System.Convert.ChangeType(object_to_process, type_to_cast);
         }

@@ -51,7 +51,7 @@ namespace Ralvevex.Netcore.Core.Protocol
         /// </summary>
         private object ReadObject(int typeNum)
         {
-            var jtype = (JType) (byte) typeNum;
+            var jtype = (JType) typeNum;
             switch (jtype)
             {
                 case JType.Command:
@@ -89,7 +89,7 @@ namespace Ralvevex.Netcore.Core.Protocol
             var startPos = Position;
             var encodedString = Buffer.Skip(startPos + 1).Take(4).ToArray();
             int numberOfCommands = TypeDecoder.DecodeInt(encodedString);
-            byte runtimeName = (byte) Buffer[startPos + 5];
+            byte runtimeName = Buffer[startPos + 5];
             var commandType = (CommandType) Buffer[startPos + 6];
             Position = Position + 7;
             var command = new Command((RuntimeName) runtimeName, commandType);
@@ -132,7 +132,7 @@ namespace Ralvevex.Netcore.Core.Protocol
         private string ReadString()
         {
             int startPos = Position;
-            byte stringEncodingMode = (byte) Buffer[startPos + 1];
+            byte stringEncodingMode = Buffer[startPos + 1];
             int stringSize = TypeDecoder.DecodeInt(Buffer.Skip(startPos + 2).Take(4).ToArray());
             int contentPosition = startPos + 6;
             string stringValue = TypeDecoder.DecodeString((StringEncodingMode) stringEncodingMode, Buffer.Skip( contentPosition).Take(stringSize).ToArray());
