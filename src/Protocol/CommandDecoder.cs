@@ -87,8 +87,8 @@ namespace Ralvevex.Netcore.Core.Protocol
         private Command ReadCommand()
         {
             var startPos = Position;
-            var encodedString = Buffer.Skip(startPos + 1).Take(4).ToArray();
-            int numberOfCommands = TypeDecoder.DecodeInt(encodedString);
+            var encodedNumberOfCommands = Buffer.Skip(startPos + 1).Take(4).ToArray();
+            int numberOfCommands = TypeDecoder.DecodeInt(encodedNumberOfCommands);
             byte runtimeName = Buffer[startPos + 5];
             var commandType = (CommandType) Buffer[startPos + 6];
             Position = Position + 7;
@@ -108,8 +108,7 @@ namespace Ralvevex.Netcore.Core.Protocol
                 return command;
             }
             
-            int pos = Position;
-            command = command.AddArgToPayload(ReadObject(Buffer[pos]));
+            command = command.AddArgToPayload(ReadObject(Buffer[Position]));
             return ReadCommandRecursively(numberOfElementsInPayloadLeft - 1, command);
         }
 
@@ -119,8 +118,8 @@ namespace Ralvevex.Netcore.Core.Protocol
         private int ReadInt32()
         {
             var pos = Position += 2;
-            var str = Buffer.Skip(pos).Take(4).ToArray();
-            var res = TypeDecoder.DecodeInt(str);
+            var intArr = Buffer.Skip(pos).Take(4).ToArray();
+            var res = TypeDecoder.DecodeInt(intArr);
             Position += 4;
             return res;
         }
@@ -155,8 +154,8 @@ namespace Ralvevex.Netcore.Core.Protocol
         private float ReadFloat()
         {
             var pos = Position += 2;
-            var str = Buffer.Skip(pos).Take(4).ToArray();
-            var floatVal = TypeDecoder.DecodeFloat(str);
+            var floatArr = Buffer.Skip(pos).Take(4).ToArray();
+            var floatVal = TypeDecoder.DecodeFloat(floatArr);
             Position += 4;
             return floatVal;
         }
